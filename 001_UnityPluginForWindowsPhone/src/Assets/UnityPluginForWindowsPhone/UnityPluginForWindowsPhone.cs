@@ -1,0 +1,9 @@
+namespace UnityPluginForWindowsPhone
+{
+    public class UriLauncher
+    {
+        public static void LaunchUri(string uristring)
+        {
+        }
+    }
+}

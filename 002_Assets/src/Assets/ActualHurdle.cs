@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ActualHurdle : MonoBehaviour {
+	public GameObject m_parent = null;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GoldCoin : MonoBehaviour 
+{
+    public Vector3 m_dest = Vector3.zero;
+};
