@@ -4,6 +4,7 @@ namespace UnityPluginForWindowsPhone
     {
         public static void LaunchUri(string uristring)
         {
+            Windows.System.Launcher.LaunchUriAsync(new System.Uri(uristring));
         }
     }
 }

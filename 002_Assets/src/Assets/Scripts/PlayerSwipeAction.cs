@@ -1,0 +1,8 @@
+public enum PlayerSwipeAction
+{
+	kRunning,
+	kSwipeUp,
+	kSwipeDown,
+	kSwipeLeft,
+	kSwipeRight
+}
