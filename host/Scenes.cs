@@ -265,11 +265,11 @@ namespace Host
 
             // Road types: 1 straight, 2 turn left, 3 turn right, 4 T-junction, 5 environment separator.
             List<GameObject> roads = new List<GameObject>();
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < 10; i++)
             {
                 roads.Add(Road(RoadType.kType1, RoadLength, new[] { Direction.kNorth }, null));
             }
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 2; i++)
             {
                 roads.Add(Road(RoadType.kType2, TurnLength, new[] { Direction.kWest }, "TurnArea"));
                 roads.Add(Road(RoadType.kType3, TurnLength, new[] { Direction.kEast }, "TurnArea"));

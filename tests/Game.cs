@@ -82,7 +82,7 @@ public class Game
 
     public string Play()
     {
-        return Do("wait 1", "tap PlayButton", "wait 1.5");
+        return Do("wait 1", "tap PlayButton", "wait 2");
     }
 
     // Starts the host as its own program, as a player does, and types the commands.

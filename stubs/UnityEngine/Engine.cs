@@ -119,7 +119,7 @@ namespace UnityEngine
         {
             frameCount++;
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
+            Time.s_time += deltaTime;
 
             foreach (MonoBehaviour b in Running())
             {
@@ -450,7 +450,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
+        internal static double s_time;
+        public static float time { get { return (float)s_time; } }
     }
 
     public enum KeyCode

@@ -664,8 +664,8 @@ public class PlayerControl : MonoBehaviour
 				
 				if(m_bSwipeLeftAndRightEnabled)
 				{
-					m_bSwipeLeftAndRightEnabled = false;
 					ApplyRotation();
+					m_bSwipeLeftAndRightEnabled = false;
 				}
 			}
 		}

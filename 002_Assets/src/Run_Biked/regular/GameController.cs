@@ -1238,6 +1238,7 @@ public class GameController : MonoBehaviour, LevelInfo
 					if (hit.transform.name == "PauseButton")
 					{
 						m_bPause = true;
+						m_playerControl1.Pause(true);
 						Instantiate(m_pauseScreenPrefab, m_pauseScreenPrefab.transform.position, m_pauseScreenPrefab.transform.rotation);
 					}
 					else if (hit.transform.name == "PlayButton")
