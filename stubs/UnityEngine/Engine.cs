@@ -166,9 +166,10 @@ namespace UnityEngine
             }
         }
 
+        // The newest objects first: a screen opened over another takes the input before the one under it.
         private static MonoBehaviour[] Running()
         {
-            return s_objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components.OfType<MonoBehaviour>()).ToArray();
+            return s_objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components.OfType<MonoBehaviour>()).Reverse().ToArray();
         }
 
         private static bool IsRunning(MonoBehaviour b)
