@@ -411,7 +411,7 @@ namespace Host
             string[] labels = { "Replay", "Menu", "Achievements", "Store", "Global scores" };
             for (int i = 0; i < buttons.Length; i++)
             {
-                Button(buttons[i], null, -2.4f + 1.2f * i, -4.5f, 0, 0.25f, labels[i]);
+                Button(buttons[i], null, i < 2 ? 2 * i - 1 : 2 * i - 6, i < 2 ? -3.5f : -4.8f, 0, 0.25f, labels[i]);
             }
             GameObject rating = Text("RatingScreen", null, 0, 0, -1, "Do you like the game? Rate it!").gameObject;
             Prefab(rating);

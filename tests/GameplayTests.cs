@@ -279,7 +279,8 @@ public class GameplayTests
         game.Do("tap PauseButton");
         Assert.Equal("Paused", game.Text("PauseScreen(Clone)"));
         Vector3 position = Runner().transform.position;
-        string score = game.Do("wait 1") == null ? null : game.Text("ScoreText");
+        game.Do("wait 1");
+        string score = game.Text("ScoreText");
         Assert.Equal(position, Runner().transform.position);
         game.Do("tap CloseButton", "wait 0.5");
         Assert.Null(game.Text("PauseScreen(Clone)"));
