@@ -84,13 +84,7 @@ namespace Host
 
         private static Camera MainCamera(float x, float y, float z)
         {
-            Camera camera = Make("Main Camera", null, x, y, z, "MainCamera").AddComponent<Camera>();
-            return camera;
-        }
-
-        private static void Prefab(GameObject go)
-        {
-            Engine.MakePrefab(go);
+            return Make("Main Camera", null, x, y, z, "MainCamera").AddComponent<Camera>();
         }
 
         private static GameObject[] Children(Transform parent, string name, int count, float[] zs, float x, string tag, bool collider)
@@ -219,7 +213,7 @@ namespace Host
             pause.AddComponent<HelpScreenController>().m_buttonAudioClip = gc.m_buttonAudioClip;
             pause.AddComponent<ScreenAnchor>().m_localPosition = new Vector3(0, 0.05f, 0.45f);
             Button("CloseButton", pause.transform, 0, -0.05f, 0, 0.03f, "Close");
-            Prefab(pause);
+            Engine.MakePrefab(pause);
             gc.m_pauseScreenPrefab = pause;
 
             Make("TGCustomAds", null, 0, 0, 0, "TGCustomAds").AddComponent<TGCustomAds>();
@@ -384,13 +378,13 @@ namespace Host
             Box(notEnough, 6, 3, 0.1f);
             notEnough.AddComponent<HelpScreenController>().m_buttonAudioClip = store.m_buttonAudioClip;
             Button("CloseButton", notEnough.transform, 0, -1, -0.1f, 0.4f, "Close");
-            Prefab(notEnough);
+            Engine.MakePrefab(notEnough);
             store.m_notEnoughCoinsScreenPrefab = notEnough;
 
             GameObject waiting = Text("WaitingDialog", null, 0, 0, -3, "Please wait...").gameObject;
             Box(waiting, 6, 3, 0.1f);
             waiting.AddComponent<InAppCommunicationWait>();
-            Prefab(waiting);
+            Engine.MakePrefab(waiting);
             store.m_waitingDialogPrefab = waiting;
         }
 
@@ -414,7 +408,7 @@ namespace Host
                 Button(buttons[i], null, i < 2 ? 2 * i - 1 : 2 * i - 6, i < 2 ? -3.5f : -4.8f, 0, 0.25f, labels[i]);
             }
             GameObject rating = Text("RatingScreen", null, 0, 0, -1, "Do you like the game? Rate it!").gameObject;
-            Prefab(rating);
+            Engine.MakePrefab(rating);
             board.m_ratingScreenPrefab = rating;
             Make("TGCustomAds", null, 0, 0, 0, "TGCustomAds").AddComponent<TGCustomAds>();
         }
