@@ -30,7 +30,7 @@ namespace UnityEngine
         internal static string s_pendingLevel;
 
         public static string loadedLevel { get; private set; }
-        public static int frameCount { get; private set; }
+        private static int s_frameCount;
 
         public static void RegisterScene(string name, Action build)
         {
@@ -95,7 +95,6 @@ namespace UnityEngine
         {
             Input.mousePosition = position;
             Input.s_mouseDown = true;
-            Input.s_mouseHeld = true;
         }
 
         public static void MoveMouse(Vector3 position)
@@ -107,7 +106,6 @@ namespace UnityEngine
         {
             Input.mousePosition = position;
             Input.s_mouseUp = true;
-            Input.s_mouseHeld = false;
         }
 
         public static void PressKey(KeyCode key)
@@ -117,7 +115,7 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime)
         {
-            frameCount++;
+            s_frameCount++;
             Time.deltaTime = deltaTime;
             Time.s_time += deltaTime;
 
@@ -142,7 +140,7 @@ namespace UnityEngine
             }
             foreach (Coroutine c in s_coroutines.ToArray())
             {
-                if (c.m_resumeFrame <= frameCount && c.m_resumeTime <= Time.time && s_coroutines.Contains(c))
+                if (c.m_resumeFrame <= s_frameCount && c.m_resumeTime <= Time.time && s_coroutines.Contains(c))
                 {
                     Step(c);
                 }
@@ -429,7 +427,7 @@ namespace UnityEngine
                 return;
             }
             WaitForSeconds wait = c.m_routine.Current as WaitForSeconds;
-            c.m_resumeFrame = frameCount + 1;
+            c.m_resumeFrame = s_frameCount + 1;
             c.m_resumeTime = wait == null ? 0 : Time.time + wait.m_seconds;
         }
     }
@@ -481,7 +479,6 @@ namespace UnityEngine
     {
         internal static bool s_mouseDown;
         internal static bool s_mouseUp;
-        internal static bool s_mouseHeld;
         internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
@@ -490,7 +487,6 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouseUp; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
 
         public static Touch GetTouch(int index)
@@ -525,8 +521,6 @@ namespace UnityEngine
                 return string.IsNullOrEmpty(dir) ? Directory.GetCurrentDirectory() : dir;
             }
         }
-
-        public static string loadedLevelName { get { return Engine.loadedLevel; } }
 
         public static void LoadLevel(string name)
         {

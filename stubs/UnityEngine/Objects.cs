@@ -60,9 +60,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
-            GameObject clone = Engine.Clone(source, position, rotation);
-            return original is Component ? (Object)clone.GetComponent(original.GetType()) : clone;
+            return Engine.Clone((GameObject)original, position, rotation);
         }
 
         public static void Destroy(Object obj, float t = 0)
@@ -132,11 +130,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_components.OfType<T>().FirstOrDefault();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_components.FirstOrDefault(c => type.IsInstanceOfType(c));
         }
 
         public Component GetComponent(string type)
@@ -291,9 +284,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
-
         public Vector3 position
         {
             get { return m_parent == null ? localPosition : m_parent.TransformPoint(localPosition); }
@@ -310,11 +300,6 @@ namespace UnityEngine
         {
             get { return rotation.eulerAngles; }
             set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 lossyScale
-        {
-            get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); }
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
