@@ -2,6 +2,7 @@
 // commands into taps, swipes, touches and keys. After each command it reports the Debug.Log lines that came
 // and the screen: the scene's name and the text of each TextMesh that is shown.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -83,20 +84,21 @@ namespace Host
             }
         }
 
-        private static GameObject Find(string name)
+        // The active objects named NAME that something can hit or meet.
+        private static IEnumerable<GameObject> Candidates(string name)
         {
-            return Engine.SceneObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<Collider>() != null);
+            return Engine.SceneObjects().Where(o => o.name == name && o.activeInHierarchy && o.collider != null && o.collider.enabled);
         }
 
         private string Tap(string name)
         {
-            GameObject target = Find(name);
+            GameObject target = Candidates(name).FirstOrDefault();
             if (target == null)
             {
                 return "no active object " + name;
             }
-            Vector3 bounds = (target.collider.bounds.min + target.collider.bounds.max) / 2;
-            Vector3 point = Camera.main.WorldToScreenPoint(bounds);
+            Bounds bounds = target.collider.bounds;
+            Vector3 point = Camera.main.WorldToScreenPoint((bounds.min + bounds.max) / 2);
             if (point.z <= 0 || point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
             {
                 return name + " is not on the screen";
@@ -132,8 +134,7 @@ namespace Host
         {
             PlayerControl runner = Engine.SceneObjects().Select(o => o.GetComponent<PlayerControl>())
                 .FirstOrDefault(p => p != null && p.gameObject.activeInHierarchy);
-            GameObject target = runner == null ? null : Engine.SceneObjects()
-                .Where(o => o.name == name && o.activeInHierarchy && o.collider != null && o.collider.enabled)
+            GameObject target = runner == null ? null : Candidates(name)
                 .OrderBy(o => Vector3.Distance(o.transform.position, runner.transform.position)).FirstOrDefault();
             if (target == null)
             {
