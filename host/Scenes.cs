@@ -28,7 +28,7 @@ namespace Host
             Engine.RegisterScene("GamePlay", BuildGamePlay);
             Engine.RegisterScene("Store", BuildStore);
             Engine.RegisterScene("Leaderboard", BuildLeaderboard);
-            Engine.RegisterScene("Achievements", () => { });
+            Engine.RegisterScene("Achievements", BuildAchievements);
         }
 
         private static GameObject Make(string name, Transform parent, float x, float y, float z, string tag = "Untagged")
@@ -391,7 +391,7 @@ namespace Host
         private static void BuildLeaderboard()
         {
             MainCamera(0, 0, -10);
-            LeaderboardController board = Make("LeaderboardController", null, 0, 0, 0).AddComponent<LeaderboardController>();
+            LeaderboardController board = Make("LeaderboardController", null, 0, 0, 0, "LeaderboardController").AddComponent<LeaderboardController>();
             board.m_buttonAudioClip = Clip("ButtonClick");
             board.m_gameOverSoundAudioClip = Clip("GameOver");
             board.m_completedThumbnail = Picture("Completed");
@@ -408,9 +408,18 @@ namespace Host
                 Button(buttons[i], null, i < 2 ? 2 * i - 1 : 2 * i - 6, i < 2 ? -3.5f : -4.8f, 0, 0.25f, labels[i]);
             }
             GameObject rating = Text("RatingScreen", null, 0, 0, -1, "Do you like the game? Rate it!").gameObject;
+            rating.AddComponent<RatingScreenController>().m_buttonAudioClip = board.m_buttonAudioClip;
+            Button("RateButton", rating.transform, -1, -1, -0.1f, 0.4f, "Rate");
+            Button("CloseButton", rating.transform, 1, -1, -0.1f, 0.4f, "Close");
             Engine.MakePrefab(rating);
             board.m_ratingScreenPrefab = rating;
             Make("TGCustomAds", null, 0, 0, 0, "TGCustomAds").AddComponent<TGCustomAds>();
+        }
+
+        private static void BuildAchievements()
+        {
+            MainCamera(0, 0, -10);
+            Make("AchievementsScreenController", null, 0, 0, 0).AddComponent<AchievementsScreenController>();
         }
     }
 }

@@ -86,27 +86,46 @@ public class ScreensTests
     }
 
     [Fact]
-    public void LeaderboardButtonsKeepTheBackSceneAndBackOpensTheRatingScreen()
+    public void LeaderboardButtonsShowScoresOpenTheStoreAndReplay()
     {
         Game game = Leaderboard(new Game());
         Assert.Contains("log: MPServices: leaderboard shown 0", game.Do("tap GlobalScoreButton"));
-        Assert.Contains("screen: Achievements", game.Do("tap AchievementsButton"));
-        Assert.Contains("BackScene\tLeaderboard\n", game.Prefs());
-        Game again = Leaderboard(new Game(game.Dir));
-        Assert.Contains("screen: Store", again.Do("tap StoreButton"));
+        Assert.Contains("screen: Store", game.Do("tap StoreButton"));
         PlayerPrefs.SetInt("ShowReplay", 1);
         Application.LoadLevel("Leaderboard");
-        Assert.Contains("screen: GamePlay", again.Do("wait 0.1", "tap ReplayButton"));
-        Assert.Contains("MenuDisplay\tFalse\n", again.Prefs());
+        Assert.Contains("screen: GamePlay", game.Do("wait 0.1", "tap ReplayButton"));
+        Assert.Contains("MenuDisplay\tFalse\n", game.Prefs());
+    }
 
-        game = Leaderboard(new Game());
+    [Fact]
+    public void TheAchievementsSceneShowsThemAndBackReturnsToTheSceneThatOpenedIt()
+    {
+        Game game = new Game();
+        string shown = game.Do("wait 1", "tap AchievementsButton");
+        Assert.Contains("log: MPServices: achievements shown", shown);
+        Assert.Contains("screen: Achievements", shown);
+        Assert.Contains("screen: GamePlay", game.Do("key escape"));
+        Assert.Equal("Play", game.Text("PlayButton"));
+        Leaderboard(game);
+        Assert.Contains("screen: Leaderboard", game.Do("tap AchievementsButton", "key escape"));
+    }
+
+    [Fact]
+    public void BackOnTheLeaderboardOpensTheRatingScreenThatRatesAndClosesByButtonOrBack()
+    {
+        Game game = Leaderboard(new Game());
         game.Do("key escape");
         Assert.Equal("Do you like the game? Rate it!", game.Text("RatingScreen(Clone)"));
         Assert.Null(game.Text("Score1"));
         Assert.Contains("screen: Leaderboard", game.Do("tap MenuButton"));
-        Game.Get<LeaderboardController>().ContinueFromPausedState();
-        Assert.Contains("Score1: 0", game.Do("wait 0.1"));
+        Assert.Contains("log: Launcher: zune:reviewapp", game.Do("tap RateButton"));
+        Assert.Contains("Score1: 0", game.Do("tap CloseButton"));
         Assert.Contains("screen: GamePlay", game.Do("tap MenuButton"));
+
+        Leaderboard(game);
+        game.Do("key escape", "key escape", "wait 0.1");
+        Assert.Null(game.Text("RatingScreen(Clone)"));
+        Assert.Equal("0", game.Text("Score10"));
     }
 
     [Fact]
