@@ -19,6 +19,7 @@ public class Game
         Dir = dir ?? Directory.CreateTempSubdirectory("runbiked").FullName;
         Environment.SetEnvironmentVariable("PREFS_DIR", Dir);
         UnityEngine.Random.seed = 7;
+        Application.platform = RuntimePlatform.WindowsEditor;
         Purchases.Instance.RefreshStoreDetails();
         Session = new Session();
         Screen = Session.Report(null);

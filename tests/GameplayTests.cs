@@ -252,7 +252,8 @@ public class GameplayTests
             {
                 gc.m_env1Roads = new[] { RoadType.kType2 };
             }
-            game.Do("touch " + game.WaitFor(hurdle), "wait 2.5");
+            string name = game.WaitFor(hurdle);
+            Assert.Single(game.Do("touch " + name, "touch " + name, "wait 2.5").Split('\n'), l => l == "log: ShowGameOver()");
             int score = int.Parse(game.Text("ScoreText"));
             Assert.Equal("Score:   " + score, game.Text("GameOverScore"));
             Assert.Equal("Best:   1000", game.Text("GameOverBest"));
@@ -275,6 +276,7 @@ public class GameplayTests
     public void PauseStopsTheRunnerUntilCloseOrBack()
     {
         Game game = new Game();
+        Application.platform = RuntimePlatform.WindowsPlayer;
         game.Play();
         game.Do("tap PauseButton");
         Assert.Equal("Paused", game.Text("PauseScreen(Clone)"));

@@ -24,6 +24,7 @@ public class ScreensTests
     public void GameOverButtonsShareRateShowScoresAndAchievementsAndLeave()
     {
         Game game = GameOver();
+        Application.platform = RuntimePlatform.WindowsPlayer;
         Assert.Contains("log: MPServices: shared \"Playing awesome game, Temple Scary Castle Run : \"", game.Do("tap ShareButton"));
         Assert.Contains("log: Launcher: zune:reviewapp", game.Do("tap RateButton"));
         Assert.Contains("log: MPServices: leaderboard shown 0", game.Do("tap GlobalScoresButton"));
@@ -114,6 +115,7 @@ public class ScreensTests
     public void BackOnTheLeaderboardOpensTheRatingScreenThatRatesAndClosesByButtonOrBack()
     {
         Game game = Leaderboard(new Game());
+        Application.platform = RuntimePlatform.WindowsPlayer;
         game.Do("key escape");
         Assert.Equal("Do you like the game? Rate it!", game.Text("RatingScreen(Clone)"));
         Assert.Null(game.Text("Score1"));
@@ -132,8 +134,11 @@ public class ScreensTests
     public void AdCallbacksPauseAndResumeTheScreens()
     {
         Game game = new Game();
-        game.Do("wait 1");
+        game.Do("wait 0.1");
         GameObject controller = Game.Get<GameController>().gameObject;
+        controller.SendMessage("OnCustomCustomFullScreenAdsStartedFromTGCustomAds");
+        controller.SendMessage("OnCustomCustomFullScreenAdsClosedFromTGCustomAds");
+        game.Do("wait 1");
         controller.SendMessage("OnCustomCustomFullScreenAdsStartedFromTGCustomAds");
         game.Do("tap PlayButton", "wait 1.5");
         Assert.Equal("Play", game.Text("PlayButton"));
@@ -157,6 +162,12 @@ public class ScreensTests
         Assert.Null(game.Text("RatingScreen(Clone)"));
         board.SendMessage("OnCustomCustomFullScreenAdsClosedFromTGCustomAds");
         Assert.Contains("screen: GamePlay", game.Do("tap MenuButton"));
+
+        game = new Game();
+        UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("TGCustomAds"));
+        game.Play();
+        game.Do("touch FallOverArea", "wait 3");
+        Assert.NotNull(game.Text("GameOverScore"));
     }
 
     [Fact]

@@ -77,6 +77,10 @@ namespace UnityEngine
         {
             return true;
         }
+
+        public void Release()
+        {
+        }
     }
 
     public class Material : Object

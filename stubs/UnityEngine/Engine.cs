@@ -511,7 +511,8 @@ namespace UnityEngine
     {
         public static int targetFrameRate;
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
+        // The editor on the desktop; a test may play as another build.
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
 
         public static string persistentDataPath
         {

@@ -14,6 +14,9 @@ public class AssetGPULoader : MonoBehaviour {
 
 	
 	}
+	void OnDestroy () {
+		_rt.Release();
+	}
 	public void PreLoadObject(GameObject obj)
 	{
 		SnapshotObject(obj);

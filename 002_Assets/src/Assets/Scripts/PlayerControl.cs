@@ -106,6 +106,7 @@ public class PlayerControl : MonoBehaviour
 	
 	private	bool 		m_bEnableMagneticPower			= false;	
 	private	bool 		m_bGameOver						= false;
+	private	bool 		m_bGameOverShown				= false;
 	private bool 		m_bRotationNeedsToRestore		= false;
 	
 	private bool		m_bJumpedForPlayingSound		= false;
@@ -1064,6 +1065,11 @@ public class PlayerControl : MonoBehaviour
 
 	void ShowGameOver()
 	{
+		if(m_bGameOverShown)		// Every hit and fall schedules it: the first one ends the run.
+		{
+			return;
+		}
+		m_bGameOverShown			= true;
 		Debug.Log("ShowGameOver()");
 		PreviewLabs.PlayerPrefs.SetString("CurrentScore", string.Empty + m_lastScoreUpdate);
 		PreviewLabs.PlayerPrefs.SetInt("ShowReplay", 1);

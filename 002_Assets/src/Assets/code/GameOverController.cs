@@ -46,7 +46,7 @@ public class GameOverController : MonoBehaviour
 	private void ShowAds()
 	{
 		m_adsShowCount++;
-		if (m_adsShowCount >= m_customAds.GetFullScreenIntervalCount())
+		if (m_customAds != null && m_adsShowCount >= m_customAds.GetFullScreenIntervalCount())
 		{
 			m_adsShowCount = 0;
 			HZInterstitialAd.show("default");
@@ -69,7 +69,7 @@ public class GameOverController : MonoBehaviour
     }
     private void HandleTouchActions()
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WindowsPlayer)
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WP8Player)
         {
             // Mobile code
             for (int i = 0; i < Input.touchCount; i++)

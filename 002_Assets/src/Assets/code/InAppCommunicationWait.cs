@@ -14,7 +14,7 @@ public class InAppCommunicationWait : MonoBehaviour
 	}
     private void HandleTouchActions()
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WindowsPlayer)
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WP8Player)
         {
             // Mobile code
             if (Input.touchCount > 0)

@@ -107,7 +107,7 @@ public class LeaderboardController : MonoBehaviour
 	private void ShowAds()
 	{
 		m_adsShowCount++;
-		if (m_adsShowCount >= m_customAds.GetFullScreenIntervalCount())
+		if (m_customAds != null && m_adsShowCount >= m_customAds.GetFullScreenIntervalCount())
 		{
 			m_adsShowCount = 0;
 			HZInterstitialAd.show("default");
@@ -207,7 +207,7 @@ public class LeaderboardController : MonoBehaviour
     }
     private void HandleTouchActions()
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WindowsPlayer)
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WP8Player)
         {
             // Mobile code
             if (Input.touchCount > 0)

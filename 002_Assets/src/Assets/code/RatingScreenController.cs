@@ -29,7 +29,7 @@ public class RatingScreenController : MonoBehaviour
 
     private void HandleTouchActions()
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WindowsPlayer)
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WP8Player)
         {
             // Mobile code
             if (Input.touchCount > 0)

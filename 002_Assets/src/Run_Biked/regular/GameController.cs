@@ -1444,7 +1444,8 @@ public class GameController : MonoBehaviour, LevelInfo
 
 	public void OnCustomCustomFullScreenAdsClosedFromTGCustomAds()
 	{
-		m_bPause = false;
+		if (m_loadPercentage >= 100.0f)		// While loading, InitializeScene unpauses.
+			m_bPause = false;
 		Debug.Log("OnCustomCustomFullScreenAdsClosedFromTGCustomAds");
 	}
 
