@@ -735,8 +735,8 @@ public class PlayerControl : MonoBehaviour
 			
 			if(m_flyingTimeLeft > 0 || m_bEnableFastRun)
 			{
-				GameObject		go			= (GameObject)(other.gameObject.transform.parent).gameObject;
-				RoadInfo		roadInfo	= (RoadInfo)go.GetComponent<RoadInfo>();
+				GameObject		go			= other.gameObject.transform.parent.gameObject;
+				RoadInfo		roadInfo	= go.GetComponent<RoadInfo>();
 				if(roadInfo.m_exit[0] == Direction.kWest)
 				{
 					m_swipeDirection 		= 1;
@@ -758,8 +758,8 @@ public class PlayerControl : MonoBehaviour
 			
 			if(m_flyingTimeLeft > 0 || m_bEnableFastRun)
 			{
-				GameObject		go			= (GameObject)(other.gameObject.transform.parent).gameObject;
-				RoadInfo		roadInfo	= (RoadInfo)go.GetComponent<RoadInfo>();
+				GameObject		go			= other.gameObject.transform.parent.gameObject;
+				RoadInfo		roadInfo	= go.GetComponent<RoadInfo>();
 	
 				int 			randIndex 	= TGUnityUtilities.RandomNumber(0, roadInfo.m_exit.Length - 1);
 				if(roadInfo.m_exit[randIndex] == Direction.kWest)
@@ -1197,7 +1197,7 @@ public class PlayerControl : MonoBehaviour
 			PlayHitWallSound();
 			
 			m_gameController.SetPause();
-			((GameController)m_gameController.GetComponent<GameController>()).GetComponent<AudioSource>().Stop();
+			m_gameController.GetComponent<AudioSource>().Stop();
 		}
 	}	
 	
@@ -1214,7 +1214,7 @@ public class PlayerControl : MonoBehaviour
 			PlayHitWallSound();
 			
 			
-			((GameController)m_gameController.GetComponent<GameController>()).GetComponent<AudioSource>().Stop();
+			m_gameController.GetComponent<AudioSource>().Stop();
 		}
 	}
 	void SetFallFrontState()
@@ -1229,7 +1229,7 @@ public class PlayerControl : MonoBehaviour
 			PlayHitWallSound();
 	
 			
-			((GameController)m_gameController.GetComponent<GameController>()).GetComponent<AudioSource>().Stop();
+			m_gameController.GetComponent<AudioSource>().Stop();
 		}
 	}	
 	#region POWER_BAR_HANDLING

@@ -499,7 +499,7 @@ public class GameController : MonoBehaviour, LevelInfo
 			}
 
 			if (m_envType == EnvType.kEnvType4)
-				m_currentEnvTileCounter = (int)(m_changeEnvironmentAfterTiles / 4);
+				m_currentEnvTileCounter = m_changeEnvironmentAfterTiles / 4;
 
 			AddEnvRoadChanger();
 		}
