@@ -73,7 +73,7 @@ public class PlayerControl : MonoBehaviour
 	float 				m_fastRunDuration			= 10.0f;		// Period till which the player will have power of fast run.
 																	
 
-	float 				m_scoreMulitplierPowerDuration 	= 10.0f;
+	float 				m_scoreMultiplierPowerDuration 	= 10.0f;
 	
 	float 				m_durationToIncreaseSpeed			= 20.0f;
 	
@@ -83,7 +83,7 @@ public class PlayerControl : MonoBehaviour
 	int 				m_nCoinValue						= 1;
 	float 				m_scoreMultiplierPower 				= 1.0f;
 	float 				m_fullSpeedOnPower					= 20.0f;
-	float 				m_minmumToEnableSpeedVariablesWhenFastRun = 2.0f;
+	float 				m_minimumToEnableSpeedVariablesWhenFastRun = 2.0f;
 
 	public GameObject	m_jet;
 
@@ -280,7 +280,7 @@ public class PlayerControl : MonoBehaviour
 	#region HELPERS
 	void SetSpeedVariables()
 	{
-		if(m_fastRunTimeLeft <= m_minmumToEnableSpeedVariablesWhenFastRun && !m_bGameOver)
+		if(m_fastRunTimeLeft <= m_minimumToEnableSpeedVariablesWhenFastRun && !m_bGameOver)
 		{
 			float 	scale 		= m_speed/m_minSpeed;		// Later animator speed will be 1 so need to adjust the variable.
 			
@@ -355,7 +355,7 @@ public class PlayerControl : MonoBehaviour
 		{
 			if(m_scoreMultiplierBar != null)
 			{
-				m_scoreMultiplierBar.SetFillPercentage((m_scoreMultiplierPowerTimeLeft/m_scoreMulitplierPowerDuration) * 100.0f);
+				m_scoreMultiplierBar.SetFillPercentage((m_scoreMultiplierPowerTimeLeft/m_scoreMultiplierPowerDuration) * 100.0f);
 			}
 			
 			if(m_scoreMultiplierPowerTimeLeft < 0)
@@ -376,7 +376,7 @@ public class PlayerControl : MonoBehaviour
 				RemoveFastRunPowerBar();
 				m_magneticPowerTrigger.GetComponent<MagneticPowerTrigger>().SetMakeObstaclesTrigger(false);
 			}
-			else if(m_fastRunTimeLeft < m_minmumToEnableSpeedVariablesWhenFastRun)
+			else if(m_fastRunTimeLeft < m_minimumToEnableSpeedVariablesWhenFastRun)
 			{
 				SetSpeedVariables();
 			}
@@ -622,7 +622,7 @@ public class PlayerControl : MonoBehaviour
 			return;
 		}
 		
-		if(m_fastRunTimeLeft > m_minmumToEnableSpeedVariablesWhenFastRun)
+		if(m_fastRunTimeLeft > m_minimumToEnableSpeedVariablesWhenFastRun)
 		{
 			return;
 		}
@@ -791,7 +791,7 @@ public class PlayerControl : MonoBehaviour
 		}
 		else if(other.tag == "GoldCoin")			// Gold Coin.
 		{
-			bool bFoundExisitingCoin = false;
+			bool bFoundExistingCoin = false;
 			
 			if(m_goldCoinsToAttract.Count > 0)
 			{
@@ -800,13 +800,13 @@ public class PlayerControl : MonoBehaviour
 					GameObject	coin	= (GameObject)m_goldCoinsToAttract[j];
 					if(coin.name == other.name)
 					{
-						bFoundExisitingCoin = true;
+						bFoundExistingCoin = true;
 						break;
 					}
 				}
 			}
 
-			if(!bFoundExisitingCoin)
+			if(!bFoundExistingCoin)
 			{
 				PlayGoldCoinSound();
 				m_gameController.AddGoldCoin(m_nCoinValue);
@@ -821,7 +821,7 @@ public class PlayerControl : MonoBehaviour
 			m_bEnableMagneticPower 				= true;
 			m_timeMagneticPower					= m_durationOfMagneticPower;
 			
-			SetMagentPowerBar();
+			SetMagnetPowerBar();
 			
 			m_gameController.m_bAlwaysEnableCoins	= true;
 			
@@ -841,7 +841,7 @@ public class PlayerControl : MonoBehaviour
 			PlayPowerPickupSound();
 			other.gameObject.SetActive(false);
 			m_scoreMultiplierPower 				= 2.0f;
-			m_scoreMultiplierPowerTimeLeft 		= m_scoreMulitplierPowerDuration;
+			m_scoreMultiplierPowerTimeLeft 		= m_scoreMultiplierPowerDuration;
 			m_bScoreMultiplierPowerEnabled		= true;
 			
 			Set2XScoreMultiplierPowerBar();
@@ -1254,7 +1254,7 @@ public class PlayerControl : MonoBehaviour
 		}
 	}
 	
-	void SetMagentPowerBar()
+	void SetMagnetPowerBar()
 	{
 		if(m_magnetPowerBar == null && m_powerBarsNotInGame.Count > 0)
 		{

@@ -31,7 +31,7 @@ public class GameController : MonoBehaviour, LevelInfo
 	public TextMesh m_goldCoinsTM;
 	public GameObject[] m_hurdlesLoaded;
 	private ArrayList m_hurdlesNotInGame = new ArrayList();
-	private ArrayList m_hurles = new ArrayList();
+	private ArrayList m_hurdles = new ArrayList();
 	public HurdleType m_maxHurdleTypeAdded;
 	public RoadType[] m_env1Roads;
 	public HurdleType[] m_env1Hurdles;
@@ -557,9 +557,9 @@ public class GameController : MonoBehaviour, LevelInfo
 
 	private void CheckForHurdleRemoval()
 	{
-		for (int nIndex = 0; nIndex < m_hurles.Count; nIndex++)
+		for (int nIndex = 0; nIndex < m_hurdles.Count; nIndex++)
 		{
-			GameObject goHurdle = m_hurles[nIndex] as GameObject;
+			GameObject goHurdle = m_hurdles[nIndex] as GameObject;
 
 			HurdleInfo hInfo = goHurdle.GetComponent<HurdleInfo>();
 			if (hInfo.m_parentRoad.activeSelf)
@@ -570,7 +570,7 @@ public class GameController : MonoBehaviour, LevelInfo
 			ArrayList list = (ArrayList)m_hurdlesNotInGame[(int)hInfo.m_type];
 			list.Add(goHurdle);
 			goHurdle.SetActive(false);
-			m_hurles.RemoveAt(nIndex);
+			m_hurdles.RemoveAt(nIndex);
 			nIndex--;
 		}
 	}
@@ -820,7 +820,7 @@ public class GameController : MonoBehaviour, LevelInfo
 					HurdleInfo hInfo = go.GetComponent<HurdleInfo>();
 					hInfo.m_parentRoad = road;
 
-					m_hurles.Add(go);
+					m_hurdles.Add(go);
 					list.RemoveAt(0);
 				}
 			}
@@ -845,7 +845,7 @@ public class GameController : MonoBehaviour, LevelInfo
 				HurdleInfo hInfo = go.GetComponent<HurdleInfo>();
 				hInfo.m_parentRoad = road;
 
-				m_hurles.Add(go);
+				m_hurdles.Add(go);
 				list.RemoveAt(0);
 			}
 		}
