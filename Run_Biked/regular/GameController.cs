@@ -734,8 +734,7 @@ public class GameController : MonoBehaviour, LevelInfo
 			if (rdInfo.m_powerPositioner != null)
 			{
 				int power = TGUnityUtilities.RandomNumber(0, (int)m_maxPowerAllowed);
-				ArrayList list = (ArrayList)m_powersNotInGame[
-					power];
+				ArrayList list = (ArrayList)m_powersNotInGame[power];
 				if (list.Count > 0)
 				{
 					GameObject go = (GameObject)list[0];
